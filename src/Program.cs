@@ -9,8 +9,8 @@ namespace Twitter_Test
 {
 	class Program
 	{
-		static String username = "";
-		static String password = "";
+		static String username = Environment.GetEnvironmentVariable("TWITTER_USERNAME");
+		static String password = Environment.GetEnvironmentVariable("TWITTER_PASSWORD");
 
 		static void Main(string[] args)
 		{
@@ -41,7 +41,7 @@ namespace Twitter_Test
 			string token = Convert.ToBase64String(Encoding.UTF8.GetBytes(username + ":" + password));
 			byte[] buffer = Encoding.ASCII.GetBytes("status=" + message);
 
-			HttpWebRequest request = (HttpWebRequest)HttpWebRequest.Create("https://twitter.com/statuses/update.xml");
+			HttpWebRequest request = (HttpWebRequest)HttpWebRequest.Create(Environment.GetEnvironmentVariable("TWITTER_URL") ?? "https://twitter.com/statuses/update.xml");
 			request.Method = "POST";
 			request.Headers.Add("Authorization", "Basic " + token);
 			request.ContentType = "application/x-www-form-urlencoded";
