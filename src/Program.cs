@@ -54,6 +54,8 @@ namespace Twitter_Test
 			HttpWebResponse wr = request.GetResponse() as HttpWebResponse;
 			StreamReader sr = new StreamReader(wr.GetResponseStream());
 			string xmlResponse = sr.ReadToEnd();
+			sr.Close();
+			wr.Close();
 
 			XmlSerializer serz = new XmlSerializer(typeof(Status));
 			object temp = serz.Deserialize(new StringReader(xmlResponse));
