@@ -1,5 +1,4 @@
 using System;
-using Microsoft.Win32;
 using Microsoft.HomeServer.SDK.Interop.v1;
 using System.Collections.Generic;
 
@@ -103,15 +102,15 @@ namespace Twitter_Test
 		{
 			this.UniqueID = UniqueID;
 			this.Severity = Severity;
-			this.IsSuppressed = (IsSuppressed == 1 ? true : false);
+			this.IsSuppressed = IsSuppressed == 1;
 			this.textHeader = textHeader;
 			this.textDescription = textDescription;
 			this.helpFilename = helpFilename;
 			this.helpSection = helpSection;
 			this.helpLinkText = helpLinkText;
 		}
-		#endregion Nested Types
 	}
+	#endregion Nested Types
 
 	public class HealthChangedEventArgs : EventArgs
 	{
@@ -166,15 +165,12 @@ namespace Twitter_Test
 			int numWarnings = 0;
 			int numErrors = 0;
 
-			NotificationItem tmpItem;
-
 			foreach (NotificationItem item in notificationItems.Values)
 			{
-				tmpItem = (NotificationItem)item;
 				// Don't want to count any notifications that are suppressed.
-				if (tmpItem.Severity == WHS_Notification_Severity.Warning && !tmpItem.IsSuppressed)
+				if (item.Severity == WHS_Notification_Severity.Warning && !item.IsSuppressed)
 					numWarnings++;
-				else if (tmpItem.Severity == WHS_Notification_Severity.Error && !tmpItem.IsSuppressed)
+				else if (item.Severity == WHS_Notification_Severity.Error && !item.IsSuppressed)
 					numErrors++;
 			}
 
