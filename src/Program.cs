@@ -58,10 +58,7 @@ namespace Twitter_Test
 			wr.Close();
 
 			XmlSerializer serz = new XmlSerializer(typeof(Status));
-			object temp = serz.Deserialize(new StringReader(xmlResponse));
-			Status tmp = temp as Status;
-
-			return tmp;
+			return serz.Deserialize(new StringReader(xmlResponse)) as Status;
 		}
 
 	}
